@@ -1,0 +1,8 @@
+using UnityEngine;
+
+
+[ExecuteInEditMode]
+[AddComponentMenu("UnityFS/Helpers/Mirror Wing")]
+public class MirrorWing : MonoBehaviour {
+
+}
