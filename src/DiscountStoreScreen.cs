@@ -172,8 +172,8 @@ public class DiscountStoreScreen : UIScreen
         }
 
         InfoPopupScreen screen = _screenController.GetScreen<InfoPopupScreen>();
-        // Confirm (Leave) keeps the user on the offer and Cancel (Stay) leaves; the handler names
-        // follow the events, not the button labels.
+        // Confirm (Stay) keeps the user on the offer and Cancel (Leave) leaves, following the
+        // popup's button order.
         screen.EventButtonPressed += BackOffer;
         screen.EventCancelPressed += ExitAnyway;
         screen.Setup(

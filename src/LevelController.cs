@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Framework;
-using Social;
 using UnityEngine;
 
 public class LevelController : MonoBehaviour
@@ -2197,6 +2196,7 @@ public class LevelController : MonoBehaviour
         InfoPopupScreen screen = UnityEngine.Object.FindObjectOfType<ScreenController>().GetScreen<InfoPopupScreen>();
         screen.EventButtonPressed = (Action)Delegate.Remove(screen.EventButtonPressed, new Action(GotoSpecialMission));
         screen.EventCancelPressed = (Action)Delegate.Remove(screen.EventCancelPressed, new Action(CancelPopup));
+        App.SavedObjectives = _freeFlightController.SaveObjectives();
         App.GotoModeSelect(null);
     }
 
