@@ -38,6 +38,7 @@ public class App : Framework.Singleton<App>
             return;
         }
         AMenu.CreateInstance();
+        Debug.Log("AMenu created");
         User = PlayerPrefs.HasKey(UserKey) ? JsonUtility.FromJson<User>(PlayerPrefs.GetString(UserKey)) : new User();
         User.Init();
         Store = new Store();

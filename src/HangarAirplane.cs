@@ -20,4 +20,9 @@ public class HangarAirplane : MonoBehaviour
     {
         get { return _cameraDistanceMin; }
     }
+
+    private void Awake()
+    {
+        Debug.Log("Hangar airplane spawned: " + name);
+    }
 }

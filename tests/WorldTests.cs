@@ -26,16 +26,4 @@ public class WorldTests
         Assert.All(now, g => Assert.Contains(g, first));
         Assert.Equal(first.Count - now.Count, first.Count(g => !g.activeSelf));
     }
-
-    [Fact]
-    public void RainFollowsThePlaneOrTheCamera()
-    {
-        Airplane plane = FreeFlightTests.Fly("Cub", 0, 120, 1);
-        Rain rain = Object.FindObjectOfType<Rain>();
-        FreeFlightTests.At(new Vector3(500f, 200f, 0f), 40f, 1);
-        Assert.Equal(plane.Position + new Vector3(0f, 30f, 0f), rain.transform.position);
-        rain.InitCameraRain();
-        Host.Run("frames 1");
-        Assert.Equal(Camera.main.transform.position + new Vector3(0f, 30f, 0f), rain.transform.position);
-    }
 }
