@@ -1,4 +1,3 @@
-using Framework;
 using UnityEngine;
 
 /// <summary>
@@ -47,12 +46,7 @@ public static class FreeFlightScene
 
     private static void Build(int region)
     {
-        Go("Camera", 0f, 50f, -200f, null).AddComponent<Camera>();
-        GameObject ui = Go("UI", 0f, 0f, 0f, null);
-        ui.AddComponent<ScreenController>();
-        Go("InfoPopupScreen", 0f, 0f, 0f, ui.transform).AddComponent<InfoPopupScreen>().gameObject.SetActive(false);
-        Component[] screens = { Go("HudScreen", 0f, 0f, 0f, null).AddComponent<HudScreen>(), Go("PauseScreen", 0f, 0f, 0f, null).AddComponent<PauseScreen>(), Go("MissionFailScreen", 0f, 0f, 0f, null).AddComponent<MissionFailScreen>(), Go("LevelUpPopup", 0f, 0f, 0f, null).AddComponent<LevelUpPopup>(), Go("FreeFlightMissionScreen", 0f, 0f, 0f, null).AddComponent<FreeFlightMissionScreen>() };
-        Go("AirplaneSpawner", 0f, 0f, 0f, null).AddComponent<AirplaneSpawner>();
+        Component[] screens = MissionScene.Screens();
         Go("MapBounds", 0f, 0f, 0f, null).AddComponent<MapBounds>();
 
         FreeFlightController free = Go("FreeFlight", 0f, 0f, 0f, null).AddComponent<FreeFlightController>();
@@ -97,16 +91,6 @@ public static class FreeFlightScene
             Go("Rain", 0f, 0f, 0f, null).AddComponent<Rain>();
         }
 
-        GameObject go = Go("LevelController", 0f, 0f, 0f, null);
-        go.AddComponent<AudioSource>();
-        LevelController controller = go.AddComponent<LevelController>();
-        foreach (Component screen in screens)
-        {
-            Player.Set(controller, "_" + char.ToLower(screen.name[0]) + screen.name.Substring(1), screen);
-        }
-        foreach (string clip in new[] { "_radioAudio", "_checkpointAudio", "_collectStarAudio", "_collectBalloonAudio" })
-        {
-            Player.Set(controller, clip, new AudioClipInfo { Clip = new AudioClip { name = clip.Substring(1) } });
-        }
+        MissionScene.Controller(screens);
     }
 }

@@ -71,7 +71,10 @@ public static class MissionScene
         m.AirplaneStart.AirplaneSnapshot = new AirplaneSnapshot { Position = new Vector3(0, y, z), Speed = 45 };
     }
 
-    private static void Build(int level)
+    /// <summary>
+    /// What every level scene has first: camera, popup, the level's screens and the HUD with its speed needle.
+    /// </summary>
+    public static Component[] Screens()
     {
         Go("Camera", 0, 10, -30, null).AddComponent<Camera>();
         GameObject ui = Go("UI");
@@ -83,8 +86,31 @@ public static class MissionScene
         HudScreen hud = Go("HudScreen").AddComponent<HudScreen>();
         needle.transform.SetParent(hud.transform, false);
         Player.Set(hud, "_speedNeedle", needle);
-        Component[] screens = { hud, Go("PauseScreen").AddComponent<PauseScreen>(), Go("MissionCompleteScreen").AddComponent<MissionCompleteScreen>(), Go("MissionFailScreen").AddComponent<MissionFailScreen>() };
+        return new Component[] { hud, Go("PauseScreen").AddComponent<PauseScreen>(), Go("MissionCompleteScreen").AddComponent<MissionCompleteScreen>(), Go("MissionFailScreen").AddComponent<MissionFailScreen>(), Go("LevelUpPopup").AddComponent<LevelUpPopup>(), Go("FreeFlightMissionScreen").AddComponent<FreeFlightMissionScreen>() };
+    }
 
+    /// <summary>
+    /// What every level scene has last: the spawner and the level controller with its screens and sounds.
+    /// </summary>
+    public static void Controller(Component[] screens)
+    {
+        Go("AirplaneSpawner").AddComponent<AirplaneSpawner>();
+        GameObject go = Go("LevelController");
+        go.AddComponent<AudioSource>();
+        LevelController controller = go.AddComponent<LevelController>();
+        foreach (Component screen in screens)
+        {
+            Player.Set(controller, "_" + char.ToLower(screen.name[0]) + screen.name.Substring(1), screen);
+        }
+        foreach (string clip in new[] { "_radioAudio", "_checkpointAudio", "_collectStarAudio", "_collectBalloonAudio" })
+        {
+            Player.Set(controller, clip, new AudioClipInfo { Clip = new AudioClip { name = clip.Substring(1) } });
+        }
+    }
+
+    private static void Build(int level)
+    {
+        Component[] screens = Screens();
         MissionController m = Go("Mission").AddComponent<MissionController>();
         _mission = m.transform;
         m.AirplaneSpawnPoint = Go("SpawnPoint", 0, 0, 0, _mission).transform;
@@ -171,18 +197,6 @@ public static class MissionScene
                 Cutscene(m, 3000);
                 break;
         }
-        Go("AirplaneSpawner").AddComponent<AirplaneSpawner>();
-
-        GameObject go = Go("LevelController");
-        go.AddComponent<AudioSource>();
-        LevelController controller = go.AddComponent<LevelController>();
-        foreach (Component screen in screens)
-        {
-            Player.Set(controller, "_" + char.ToLower(screen.name[0]) + screen.name.Substring(1), screen);
-        }
-        foreach (string clip in new[] { "_radioAudio", "_checkpointAudio", "_collectStarAudio", "_collectBalloonAudio" })
-        {
-            Player.Set(controller, clip, new AudioClipInfo { Clip = new AudioClip { name = clip.Substring(1) } });
-        }
+        Controller(screens);
     }
 }

@@ -173,6 +173,7 @@ public class FreeFlightTests
         Airplane plane = Fly("Glider", 0, 120);
         PushUpAirTrigger[] currents = Object.FindObjectsOfType<PushUpAirTrigger>();
         Assert.Equal(3, currents.Length);
+        At(new Vector3(0f, 3000f, 0f), 20f, 2);
         At(currents[0].transform.position + new Vector3(0f, 300f, -20f), 20f, 30);
         Assert.True(Player.Find("gliderWind").activeSelf);
         Assert.True(plane.rigidbody.velocity.y > 5f);
