@@ -193,6 +193,7 @@ public class FreeFlightTests
         plane.RestoreSnapshot(new AirplaneSnapshot { Position = new Vector3(0f, 1f, 200f), Rotation = Quaternion.Euler(30f, 0f, 0f), Speed = 40f });
         Host.Run("frames 70");
         Assert.Contains("retryButton: 10", Show("MissionFailScreen"));
+        int coins = App.User.SoftCurrency;
         Host.Run("send MissionFailScreen RetryMission");
         Host.Run("frames 2");
         Assert.Equal(Airplane.State.Flying, plane.GetCurrentState());
@@ -201,6 +202,6 @@ public class FreeFlightTests
         Host.Run("send PauseScreen ExitMission");
         Host.Run("frames 5");
         Assert.StartsWith("MissionSelectController active", Show("MissionSelectController"));
-        Assert.Equal(90, JsonUtility.FromJson<User>(PlayerPrefs.GetString("User")).SoftCurrency);
+        Assert.Equal(coins - 10, JsonUtility.FromJson<User>(PlayerPrefs.GetString("User")).SoftCurrency);
     }
 }
