@@ -5,8 +5,6 @@ using UnityEngine;
 /// </summary>
 public class AirplaneData : InventoryItemData
 {
-    [SerializeField] private string _hangarPath;
-    [SerializeField] private string _prefabPath;
     [SerializeField] private bool _bundled;
     [SerializeField] private int _cruiseSpeedStart;
     [SerializeField] private int _cruiseSpeedEnd;
@@ -17,8 +15,8 @@ public class AirplaneData : InventoryItemData
     [SerializeField] private PowerupData _powerupData;
     [SerializeField] private int _passengersCapacity;
 
-    public GameObject AirplaneHangar { get { return Resources.Load(_hangarPath) as GameObject; } }
-    public GameObject Prefab { get { return Resources.Load(_prefabPath) as GameObject; } }
+    public GameObject AirplaneHangar { get { return Resources.Load("Prefabs/Hangar/" + name) as GameObject; } }
+    public GameObject Prefab { get { return Resources.Load("Prefabs/Airplanes/" + name) as GameObject; } }
     public bool IsReady { get { return !_bundled || App.Bundles.IsReady(name); } }
     public int CruiseSpeedStart { get { return _cruiseSpeedStart; } }
     public int CruiseSpeedEnd { get { return _cruiseSpeedEnd; } }

@@ -22,14 +22,8 @@ namespace UnityEngine
         {
             get
             {
-                if (_assets == null)
-                {
-                    string file = Path.Combine(Root, "GameData.json");
-                    _assets = File.Exists(file)
-                        ? JsonDocument.Parse(File.ReadAllText(file)).RootElement.EnumerateObject().ToDictionary(p => p.Name, p => p.Value.Clone())
-                        : new Dictionary<string, JsonElement>();
-                }
-                return _assets;
+                return _assets ?? (_assets = JsonDocument.Parse(File.ReadAllText(Path.Combine(Root, "GameData.json"))).RootElement
+                    .EnumerateObject().ToDictionary(p => p.Name, p => p.Value.Clone()));
             }
         }
 
@@ -38,13 +32,9 @@ namespace UnityEngine
         public static Object Load(string path)
         {
             Object o;
-            if (string.IsNullOrEmpty(path))
+            if (path == null || Cache.TryGetValue(path, out o))
             {
-                return null;
-            }
-            if (Cache.TryGetValue(path, out o))
-            {
-                return o;
+                return path == null ? null : Cache[path];
             }
             JsonElement data;
             string text = Path.Combine(Root, path + ".txt");
@@ -103,7 +93,7 @@ namespace UnityEngine
 
         public static T FromJson<T>(string json)
         {
-            object o = typeof(ScriptableObject).IsAssignableFrom(typeof(T)) ? ScriptableObject.CreateInstance(typeof(T)) : Activator.CreateInstance(typeof(T), true);
+            object o = Activator.CreateInstance(typeof(T), true);
             FromJsonOverwrite(json, o);
             return (T)o;
         }
