@@ -4,19 +4,14 @@ using Xunit;
 
 public class FreeFlightTests
 {
-    private static readonly List<string> Log = new List<string>();
-
-    static FreeFlightTests()
-    {
-        Application.logMessageReceived += (message, stack, type) => Log.Add(message);
-    }
+    private static readonly List<string> Log = StartTests.Log;
 
     /// <summary>
     /// A fresh start with the plane and coins set, then the region's free flight for n frames.
     /// </summary>
     public static Airplane Fly(string plane, int coins, int frames, int region = 0)
     {
-        Host.Start(System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.Guid.NewGuid() + ".json"));
+        StartTests.Fresh();
         Host.Run("frames 30");
         App.User.SelectedAirplane = Resources.Load<AirplaneData>("Airplanes/" + plane);
         App.User.SoftCurrency = coins;

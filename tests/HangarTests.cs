@@ -1,12 +1,10 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 using static UnityEngine.Object;
 
 // Issue 3: hangar and mode-select menus.
-public class HangarTests : IDisposable
+public class HangarTests
 {
     private class RemoteConfigProbe : MonoBehaviour
     {
@@ -18,28 +16,19 @@ public class HangarTests : IDisposable
         }
     }
 
-    private readonly List<string> _log = new List<string>();
-    private readonly Application.LogCallback _onLog;
+    private static int Logged(string text)
+    {
+        return StartTests.Log.FindAll(text.Equals).Count;
+    }
 
     public HangarTests()
     {
-        _onLog = (text, stack, type) => _log.Add(text);
-        Application.logMessageReceived += _onLog;
-    }
-
-    public void Dispose()
-    {
-        Application.logMessageReceived -= _onLog;
-    }
-
-    private int Logged(string text)
-    {
-        return _log.FindAll(text.Equals).Count;
+        StartTests.Log.Clear();
     }
 
     private static string Start(int frames = 30)
     {
-        string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+        string prefs = System.IO.Path.GetTempFileName();
         Host.Start(prefs);
         Player.Frames(frames);
         return prefs;
@@ -163,7 +152,7 @@ public class HangarTests : IDisposable
         Start();
         Run("send HomeUI MissionSelect", "frames 2");
         Assert.True(Application.loadedLevelName == "Mission_0_0" && App.User.SelectedAirplane.name == "Cub");
-        Assert.Contains("Music: stopped", _log);
+        Assert.Contains("Music: stopped", StartTests.Log);
 
         Start();
         App.User.Regions[0][0].Win(true, false, false);

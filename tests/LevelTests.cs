@@ -93,17 +93,13 @@ public class LevelTests
     [Fact]
     public void SpeedOfSoundRegistersTheAchievementOnce()
     {
-        int reports = 0;
-        Application.LogCallback count = (text, stack, type) => reports += text.Contains("progress SpeedOfSound") ? 1 : 0;
         Play(0, 1, "Jet");
-        Application.logMessageReceived += count;
         Frames(100);
         Send("HudScreen SetThrottle 1");
         Frames(1000);
         Send("HudScreen TogglePowerUp");
         Frames(200);
-        Application.logMessageReceived -= count;
-        Assert.Equal(1, reports);
+        Assert.Single(StartTests.Log, text => text.Contains("progress SpeedOfSound"));
     }
 
     [Fact]

@@ -65,6 +65,18 @@ public class MissionTests
     }
 
     [Fact]
+    public void APlaneNotReadyIsRequestedAndTheGameGoesBackToModeSelect()
+    {
+        StartTests.Fresh();
+        App.User.SelectedAirplane = Resources.Load<AirplaneData>("Airplanes/Jet");
+        App.PlayLevel(App.User.Regions[0][0]);
+        Frames(5);
+        Assert.StartsWith("MissionSelectController active", Show("MissionSelectController"));
+        Frames(60);
+        Assert.True(App.User.SelectedAirplane.IsReady);
+    }
+
+    [Fact]
     public void HudAndPauseControlsReachTheAirplane()
     {
         Airplane plane = Play(1, 0);

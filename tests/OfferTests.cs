@@ -107,11 +107,8 @@ public class OfferTests
     [Fact]
     public void LotteryAndDailyBonusButtonsReachTheSdk()
     {
-        var log = new System.Collections.Generic.List<string>();
-        Application.LogCallback keep = (text, stack, type) => log.Add(text);
-        Application.logMessageReceived += keep;
         com.ads.addons.AddonsManager.CheckedIn = false;
-        Host.Start(AppTests.Prefs());
+        StartTests.Fresh();
         Host.Run("frames 30");
         Assert.Contains(new Rect(10, 252, 0.06f * 1280 * 1.8f, 0.06f * 1280), Player.GuiButtons);
         Host.Run("tap 20 260");
@@ -123,8 +120,7 @@ public class OfferTests
         Assert.True(com.ads.addons.AddonsManager.CheckedIn);
         AMenu.mInstance.showExit();
         AMenu.mInstance.showCustomerService();
-        Application.logMessageReceived -= keep;
         Assert.Equal(new[] { "Addons: lottery", "Addons: daily bonus", "SDK: exit", "SDK: customer service" },
-            log.FindAll(l => l.StartsWith("Addons: l") || l.StartsWith("Addons: d") || l.StartsWith("SDK: e") || l.StartsWith("SDK: c")));
+            StartTests.Log.FindAll(l => l.StartsWith("Addons: l") || l.StartsWith("Addons: d") || l.StartsWith("SDK: e") || l.StartsWith("SDK: c")));
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -5,11 +6,24 @@ using Xunit;
 public class StartTests
 {
     /// <summary>
+    /// What the game logged since the last fresh start.
+    /// </summary>
+    public static readonly List<string> Log = new List<string>();
+
+    static StartTests()
+    {
+        Application.logMessageReceived += (text, stack, type) => Log.Add(text);
+    }
+
+    /// <summary>
     /// A fresh start, with its own player preferences file.
     /// </summary>
-    public static void Fresh()
+    public static string Fresh()
     {
-        Host.Start(Path.GetTempFileName());
+        string prefs = Path.GetTempFileName();
+        Log.Clear();
+        Host.Start(prefs);
+        return prefs;
     }
 
     [Fact]

@@ -6,6 +6,7 @@ public class StoreTests
 {
     private static void Hangar(string prefs)
     {
+        StartTests.Log.Clear();
         Host.Start(prefs);
         Host.Run("frames 30");
     }
@@ -95,30 +96,20 @@ public class StoreTests
     [Fact]
     public void CreateInstanceFollowsDecodeSwitchAndAdCallsReachTheSdk()
     {
-        var log = new List<string>();
-        Application.LogCallback keep = (message, stack, type) => log.Add(message);
-        Application.logMessageReceived += keep;
-        try
-        {
-            com.lanvaVia.decode.Number = 0;
-            Hangar(AppTests.Prefs());
-            Assert.True(AMenu.ads_ctr);
-            Assert.DoesNotContain("Ads: banner 0,1", log);
+        com.lanvaVia.decode.Number = 0;
+        Hangar(AppTests.Prefs());
+        Assert.True(AMenu.ads_ctr);
+        Assert.DoesNotContain("Ads: banner 0,1", StartTests.Log);
 
-            com.lanvaVia.decode.Number = 1;
-            Hangar(AppTests.Prefs());
-            Assert.False(AMenu.ads_ctr);
-            AMenu.mInstance.showInterstitial(2, 3);
-            AMenu.mInstance.showVideo(1, 21);
-            AMenu.mInstance.showNativeInterstitial(6, 1);
-            AMenu.mInstance.hideBanner();
-            Assert.True(AMenu.mInstance.canShow(4));
-        }
-        finally
-        {
-            Application.logMessageReceived -= keep;
-            com.lanvaVia.decode.Number = 1;
-        }
+        com.lanvaVia.decode.Number = 1;
+        Hangar(AppTests.Prefs());
+        Assert.False(AMenu.ads_ctr);
+        AMenu.mInstance.showInterstitial(2, 3);
+        AMenu.mInstance.showVideo(1, 21);
+        AMenu.mInstance.showNativeInterstitial(6, 1);
+        AMenu.mInstance.hideBanner();
+        Assert.True(AMenu.mInstance.canShow(4));
+        List<string> log = StartTests.Log;
         Assert.Contains("Ads: banner 0,1", log);
         Assert.Contains("SDK: patchOrder (no open orders)", log);
         Assert.Contains("Ads: interstitial 2,3", log);

@@ -37,10 +37,8 @@ namespace UnityEngine
     public enum LogType
     {
         Error,
-        Assert,
         Warning,
-        Log,
-        Exception
+        Log
     }
 
     public static class Debug
@@ -63,7 +61,6 @@ namespace UnityEngine
 
         public static event LogCallback logMessageReceived;
         public static string loadedLevelName { get; internal set; }
-        public static int loadedLevel { get; internal set; }
         public static bool isPlaying { get { return true; } }
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 
@@ -86,9 +83,6 @@ namespace UnityEngine
 
     public enum ScreenOrientation
     {
-        Unknown,
-        Portrait,
-        PortraitUpsideDown,
         LandscapeLeft,
         LandscapeRight,
         AutoRotation

@@ -132,7 +132,6 @@ namespace UnityEngine
             _pendingLevel = null;
             Objects.Where(g => g.transform.parent == null && !g.dontDestroy).ToList().ForEach(DestroyNow);
             Application.loadedLevelName = name;
-            Application.loadedLevel = index;
             int first = Objects.Count;
             _loading = true;
             try
@@ -217,7 +216,15 @@ namespace UnityEngine
                 return false;
             }
             ParameterInfo[] ps = m.GetParameters();
-            object result = m.Invoke(b, ps.Length == 0 ? null : new[] { Convert(arg, ps[0].ParameterType) });
+            object result = null;
+            try
+            {
+                result = m.Invoke(b, ps.Length == 0 ? null : new[] { Convert(arg, ps[0].ParameterType) });
+            }
+            catch (TargetInvocationException e)
+            {
+                Exception(e.InnerException);
+            }
             if (result is IEnumerator)
             {
                 ((MonoBehaviour)b).StartCoroutine((IEnumerator)result);
@@ -237,6 +244,14 @@ namespace UnityEngine
                 return s == "1" || s.ToLowerInvariant() == "true";
             }
             return System.Convert.ChangeType(s, type, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// As Unity does, an exception in a script is logged and the frame goes on.
+        /// </summary>
+        private static void Exception(Exception e)
+        {
+            Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
         }
 
         internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator routine)
@@ -259,7 +274,18 @@ namespace UnityEngine
             while (r.stack.Count > 0 && !r.done)
             {
                 IEnumerator top = r.stack.Peek();
-                if (!top.MoveNext())
+                bool more;
+                try
+                {
+                    more = top.MoveNext();
+                }
+                catch (Exception e)
+                {
+                    Exception(e);
+                    r.done = true;
+                    return;
+                }
+                if (!more)
                 {
                     r.stack.Pop();
                     continue;
