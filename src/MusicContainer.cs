@@ -5,8 +5,6 @@ using UnityEngine;
 /// </summary>
 public static class MusicContainer
 {
-    public static bool IsPlaying { get { return Source.isPlaying; } }
-
     private static AudioSource Source { get { return Framework.Singleton<App>.Instance.audio; } }
 
     public static void PlayMusic()

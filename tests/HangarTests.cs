@@ -47,12 +47,11 @@ public class HangarTests
     [Fact]
     public void HangarStart()
     {
-        TipSystemManager.Hide("TapToPlayAndroid", 0);
         com.ads.addons.AddonsManager.CheckedIn = true;
         Start();
         com.ads.addons.AddonsManager.CheckedIn = false;
         Assert.True(Active("HangarScreen") && Active("Android") && !Active("ios"));
-        Assert.True(MusicContainer.IsPlaying && TipSystemManager.Enabled && Logged("Ads: banner 0,1") > 0);
+        Assert.True(Logged("Music: playing") == 1 && TipSystemManager.Enabled && Logged("Ads: banner 0,1") > 0);
         Assert.Equal(1, Logged("Tip: " + Localization.Get("TipTapToPlayAndroid")));
         Assert.False(Active("2BtnPackages") || Active("2BtnAchievements"));
         Assert.True(AMenu.showLotteryBtn && !AMenu.showDailyBounsBtn);

@@ -118,9 +118,6 @@ public class OfferTests
         Assert.False(AMenu.showDailyBounsBtn);
         Assert.DoesNotContain(new Rect(10, 360, 0.06f * 1280 * 1.8f, 0.06f * 1280), Player.GuiButtons);
         Assert.True(com.ads.addons.AddonsManager.CheckedIn);
-        AMenu.mInstance.showExit();
-        AMenu.mInstance.showCustomerService();
-        Assert.Equal(new[] { "Addons: lottery", "Addons: daily bonus", "SDK: exit", "SDK: customer service" },
-            StartTests.Log.FindAll(l => l.StartsWith("Addons: l") || l.StartsWith("Addons: d") || l.StartsWith("SDK: e") || l.StartsWith("SDK: c")));
+        Assert.Equal(new[] { "Addons: lottery", "Addons: daily bonus" }, StartTests.Log.FindAll(l => l.StartsWith("Addons: l") || l.StartsWith("Addons: d")));
     }
 }

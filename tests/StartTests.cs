@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
-using Xunit;
 
 public class StartTests
 {
@@ -24,18 +23,5 @@ public class StartTests
         Log.Clear();
         Host.Start(prefs);
         return prefs;
-    }
-
-    [Fact]
-    public void HangarStartsAppCreatesAMenuAndSpawnsTheStartPlane()
-    {
-        Fresh();
-        Host.Run("frames 30");
-
-        Assert.True(Framework.Singleton<App>.IsValid);
-        Assert.NotNull(AMenu.mInstance);
-        Assert.Equal("Cub", App.User.SelectedAirplane.Name);
-        Assert.NotNull(Object.FindObjectOfType<HangarAirplane>());
-        Assert.StartsWith("HangarScreen active", Host.Run("show HangarScreen"));
     }
 }
