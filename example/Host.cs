@@ -21,7 +21,7 @@ public static class Host
     }
 
     /// <summary>
-    /// Runs one line: frames N, send OBJECT METHOD [ARG], tap X Y, tilt X Y Z, show OBJECT. Returns what `show` prints.
+    /// Runs one host event (see README). Returns what `show` prints.
     /// </summary>
     public static string Run(string line)
     {
@@ -37,9 +37,9 @@ public static class Host
                 break;
             case "send":
                 GameObject target = GameObject.Find(p[1]) ?? Player.Find(p[1]);
-                if (target == null)
+                if (target == null || p[2] == "onPaySuccess")
                 {
-                    Debug.LogWarning("No object " + p[1]);
+                    Debug.LogWarning(target == null ? "No object " + p[1] : "Only the pay SDK answers a payment");
                     break;
                 }
                 target.SendMessage(p[2], p.Length > 3 ? string.Join(" ", p.Skip(3)) : null);

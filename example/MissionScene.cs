@@ -171,6 +171,7 @@ public static class MissionScene
                 Obj(0, 60, 600);
                 Obj<DropMissionObjective>("ObjectiveDrop", 0, 0, 2000).NumberOfObjects = 2;
                 Landing(3500);
+                Cutscene(m, 3500);
                 break;
             case 11:
                 Obj(0, 40, 500);

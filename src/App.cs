@@ -98,6 +98,7 @@ public class App : Framework.Singleton<App>
 
     private void OnLevelWasLoaded(int index)
     {
+        TipSystemManager.Clear();
         LevelData level = LastPlayedLevel.Level;
         if (level != null && Application.loadedLevelName == level.Scene && LevelLoaded != null)
         {
@@ -136,6 +137,7 @@ public class App : Framework.Singleton<App>
     }
 }
 
+// Stand-in for the remote-config service: no change arrives here.
 public class RemoteConfig
 {
     public Action Changed;

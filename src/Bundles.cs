@@ -1,3 +1,4 @@
+// Stand-in for the bundle download server: a fixed wait instead of each download.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

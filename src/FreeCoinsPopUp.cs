@@ -129,6 +129,7 @@ public class FreeCoinsPopUp : UIScreen
         {
             // Coins are granted only when the ad callback reports the video as fully watched.
             App.User.SoftCurrency += FreeCoinsConfig.coinsPerVideo;
+            App.SaveGame();
             PopupVideoWatched();
             Analytics.LogWatchedVideoAd();
         }

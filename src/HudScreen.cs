@@ -53,6 +53,7 @@ public class HudScreen : UIScreen
     private List<Behaviour> _radarItems;
     private int _radarFixedCount;
     private float _radarScale;
+    private int _noticeFrame = -1;
 
     private void Awake()
     {
@@ -137,7 +138,7 @@ public class HudScreen : UIScreen
             _speedNeedle.Init();
         }
         _speedNeedle.SetNeedleValue(speed, altitude);
-        _instrumentsLabel.text = string.Format("{0:0} kt {1:0} ft {2:0} fpm", speed, altitude * Conversions.MetersToFeet, climb);
+        _instrumentsLabel.text = string.Format("{0:0} kt {1:0} ft {2:0} fpm", speed, altitude * Conversions.MetersToFeet, Mathf.RoundToInt(climb));
     }
 
     public void UpdateRadar(Vector2 position, float heading)
@@ -364,7 +365,9 @@ public class HudScreen : UIScreen
 
     private void Notice(string key, params object[] args)
     {
-        Flash(_noticeLabel, string.Format(Localization.Get(key), args));
+        string text = string.Format(Localization.Get(key), args);
+        Flash(_noticeLabel, _noticeFrame == Time.frameCount ? _noticeLabel.text + "\n" + text : text);
+        _noticeFrame = Time.frameCount;
     }
 
     private void Flash(UILabel label, string text)

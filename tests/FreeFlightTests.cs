@@ -100,6 +100,7 @@ public class FreeFlightTests
         Assert.InRange(App.User.SoftCurrency, 400, 402);
         Assert.Equal(20, App.User.XP);
         Assert.Contains(Localization.Get("FreeFlightRadioMessage1_5"), Show("HudScreen"));
+        Assert.Contains("Mission completed! +400 coins +20 XP", Show("HudScreen"));
         RadarShowsOnly(null);
         Assert.DoesNotContain("Fly the passengers", Show("FreeFlightMissionScreen"));
         Host.Run("send FreeFlightMissionScreen SelectMission 0");

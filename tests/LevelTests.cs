@@ -1,6 +1,7 @@
 using UnityEngine;
 using Xunit;
 using static MissionTests;
+using static FreeFlightTests;
 
 public class LevelTests
 {
@@ -72,6 +73,18 @@ public class LevelTests
         Airplane plane = Play(0, 0);
         Frames(250);
         Assert.False(plane.ElevatorEnabled || plane.AileronEnabled || plane.RudderEnabled || plane.SteerEnabled);
+        Send("HudScreen SetThrottle 1");
+        Frames(450);
+        Send("HudScreen TogglePause");
+        Send("PauseScreen RestartMission");
+        Frames(250);
+        plane = Object.FindObjectOfType<Airplane>();
+        Send("HudScreen SetThrottle 1");
+        Frames(450);
+        Assert.Equal(2, StartTests.Log.FindAll(("Tip: " + Localization.Get("TipTiltToPull")).Equals).Count);
+        Climb(60);
+        Frames(10);
+        Assert.Contains("ft 0 fpm", Show("HudScreen"));
         Climb(600);
         Assert.True(TipSystemManager.IsTipDone("Accelerate"));
         Assert.True(plane.ElevatorEnabled);
@@ -120,6 +133,12 @@ public class LevelTests
         plane = Play(1, 0);
         Frames(100);
         Assert.Equal(plane.Position + new Vector3(0f, 30f, 0f), Object.FindObjectOfType<Rain>().transform.position);
+        At(new Vector3(0f, 60f, 600f), 40f, 2);
+        At(new Vector3(0f, 60f, 2000f), 40f, 2);
+        Send("HudScreen Drop");
+        Frames(30);
+        At(new Vector3(0f, 0f, 3500f), 0f, 30);
+        Assert.Equal(Camera.main.transform.position + new Vector3(0f, 30f, 0f), Object.FindObjectOfType<Rain>().transform.position);
     }
 
     [Fact]
@@ -140,6 +159,6 @@ public class LevelTests
         Assert.True(racer.position.z > position.z);
         Assert.Contains("raceLabel: Place 4", Show("HudScreen"));
         Frames(2600);
-        Assert.Contains("You did not win the race!", Show("MissionFailScreen"));
+        Assert.Contains("You did not win the race! You finished 4th.", Show("MissionFailScreen"));
     }
 }

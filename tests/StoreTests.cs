@@ -14,7 +14,8 @@ public class StoreTests
     [Fact]
     public void WatchedVideoPaysAndOffersAnotherUnwatchedOpensFailure()
     {
-        Hangar(AppTests.Prefs());
+        string prefs = AppTests.Prefs();
+        Hangar(prefs);
         Host.Run("send WidgetFreeCoins OnClick");
         Host.Run("send FreeCoinsPopUp PlayVideoAd");
         Host.Run("send App OnVideoFinished 1");
@@ -29,6 +30,7 @@ public class StoreTests
         App.Ads.AvailableVideos = 0;
         Host.Run("send FreeCoinsPopUp PlayVideoAd");
         Host.Run("send App OnVideoFinished 1");
+        Hangar(prefs);
         Assert.Equal(FreeCoinsConfig.coinsPerVideo, App.User.SoftCurrency);
     }
 
@@ -60,7 +62,8 @@ public class StoreTests
         Assert.Contains("购买", popup);
 
         Host.Run("send InfoPopupScreen OnButton");
-        Assert.False(App.User.Inventory.Contains(jet));
+        Host.Run("send AMenu onPaySuccess Coins_1");
+        Assert.False(App.User.Inventory.Contains(jet) || App.User.SoftCurrency > 0);
 
         com.ads.SDKManager.AnswerPaid = true;
         try
@@ -109,6 +112,7 @@ public class StoreTests
         AMenu.mInstance.showNativeInterstitial(6, 1);
         AMenu.mInstance.hideBanner();
         Assert.True(AMenu.mInstance.canShow(4));
+        AMenu.LogString("order 7");
         List<string> log = StartTests.Log;
         Assert.Contains("Ads: banner 0,1", log);
         Assert.Contains("SDK: patchOrder (no open orders)", log);
@@ -117,5 +121,6 @@ public class StoreTests
         Assert.Contains("Ads: native interstitial 6,1", log);
         Assert.Contains("Ads: banner hidden", log);
         Assert.Contains("Ads: canShow 4", log);
+        Assert.Contains("E/hawk: order 7", log);
     }
 }

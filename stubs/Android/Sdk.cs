@@ -18,7 +18,7 @@ namespace android.util
     {
         public static int e(string tag, string msg)
         {
-            System.Console.WriteLine("E/" + tag + ": " + msg);
+            Debug.Log("E/" + tag + ": " + msg);
             return 0;
         }
     }
