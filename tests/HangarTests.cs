@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 using static UnityEngine.Object;
+using static StartTests;
 
 // Issue 3: hangar and mode-select menus.
 public class HangarTests
@@ -16,14 +17,9 @@ public class HangarTests
         }
     }
 
-    private static int Logged(string text)
-    {
-        return StartTests.Log.FindAll(text.Equals).Count;
-    }
-
     public HangarTests()
     {
-        StartTests.Log.Clear();
+        Log.Clear();
     }
 
     private static string Start(int frames = 30)
@@ -151,7 +147,7 @@ public class HangarTests
         Start();
         Run("send HomeUI MissionSelect", "frames 2");
         Assert.True(Application.loadedLevelName == "Mission_0_0" && App.User.SelectedAirplane.name == "Cub");
-        Assert.Contains("Music: stopped", StartTests.Log);
+        Assert.Contains("Music: stopped", Log);
 
         Start();
         App.User.Regions[0][0].Win(true, false, false);

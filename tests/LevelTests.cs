@@ -81,7 +81,7 @@ public class LevelTests
         plane = Object.FindObjectOfType<Airplane>();
         Send("HudScreen SetThrottle 1");
         Frames(450);
-        Assert.Equal(2, StartTests.Log.FindAll(("Tip: " + Localization.Get("TipTiltToPull")).Equals).Count);
+        Assert.Equal(2, StartTests.Logged("Tip: " + Localization.Get("TipTiltToPull")));
         Climb(60);
         Frames(10);
         Assert.Contains("ft 0 fpm", Show("HudScreen"));

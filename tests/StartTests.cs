@@ -14,6 +14,11 @@ public class StartTests
         Application.logMessageReceived += (text, stack, type) => Log.Add(text);
     }
 
+    public static int Logged(string text)
+    {
+        return Log.FindAll(text.Equals).Count;
+    }
+
     /// <summary>
     /// A fresh start, with its own player preferences file.
     /// </summary>
