@@ -1,4 +1,5 @@
 using UnityEngine;
+using static MissionScene;
 
 /// <summary>
 /// Builds the free-flight scenes FreeFlight_R: the level controller and its screens, spots on land and
@@ -16,14 +17,6 @@ public static class FreeFlightScene
         }
         Player.AddScene("FreeFlight_0", () => Build(0));
         Player.AddScene("FreeFlight_1", () => Build(1));
-    }
-
-    private static GameObject Go(string name, float x, float y, float z, Transform parent)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(parent, false);
-        go.transform.localPosition = new Vector3(x, y, z);
-        return go;
     }
 
     private static MissionSpot Spot(string name, float x, float z, MissionSpot.SpotPlaceType place, MissionSpot.MissionType type)

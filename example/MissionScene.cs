@@ -18,11 +18,11 @@ public static class MissionScene
         }
     }
 
-    private static GameObject Go(string name, float x = 0, float y = 0, float z = 0, Transform parent = null)
+    internal static GameObject Go(string name, float x = 0, float y = 0, float z = 0, Transform parent = null)
     {
         GameObject go = new GameObject(name);
         go.transform.SetParent(parent, false);
-        go.transform.position = new Vector3(x, y, z);
+        go.transform.localPosition = new Vector3(x, y, z);
         return go;
     }
 
