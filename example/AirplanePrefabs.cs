@@ -38,7 +38,6 @@ public static class AirplanePrefabs
             {
                 GameObject wheel = new GameObject("Wheel" + i);
                 wheel.transform.SetParent(go.transform, false);
-                wheel.transform.localPosition = new Vector3(i * 3f - 1.5f, 0f, 0f);
                 wheel.AddComponent<WheelCollider>();
                 wheel.AddComponent<WheelBrake>();
             }

@@ -21,7 +21,7 @@ public static class FreeFlightScene
 
     private static MissionSpot Spot(string name, float x, float z, MissionSpot.SpotPlaceType place, MissionSpot.MissionType type)
     {
-        MissionSpot spot = Go(name, x, 0f, z, null).AddComponent<MissionSpot>();
+        MissionSpot spot = Go(name, x, 0f, z).AddComponent<MissionSpot>();
         spot.gameObject.AddComponent<VisibleOnRadar>();
         Player.Set(spot, "_spotType", place);
         Player.Set(spot, "_missionType", type);
@@ -40,9 +40,9 @@ public static class FreeFlightScene
     private static void Build(int region)
     {
         Component[] screens = MissionScene.Screens();
-        Go("MapBounds", 0f, 0f, 0f, null).AddComponent<MapBounds>();
+        Go("MapBounds").AddComponent<MapBounds>();
 
-        FreeFlightController free = Go("FreeFlight", 0f, 0f, 0f, null).AddComponent<FreeFlightController>();
+        FreeFlightController free = Go("FreeFlight").AddComponent<FreeFlightController>();
         Transform overview = Go("Overview", -300f, 150f, -300f, free.transform).transform;
         overview.LookAt(Vector3.zero);
         Player.Set(free, "_overviewCameraPosition", overview);
@@ -58,9 +58,9 @@ public static class FreeFlightScene
         Job<FreeFlightObjective>(farm, "Crates", airfield, 300);
         Job<PassengerFreeFlightObjective>(lake, "Fishermen", airfield, 350);
 
-        BalloonManager balloons = Go("Balloons", 0f, 0f, 1500f, null).AddComponent<BalloonManager>();
+        BalloonManager balloons = Go("Balloons", 0f, 0f, 1500f).AddComponent<BalloonManager>();
         Player.Set(balloons, "_balloon", Resources.Load("Prefabs/World/Balloon"));
-        Transform currents = Go("AirCurrents", 0f, 0f, 0f, null).AddComponent<PushUpAirCurrents>().transform;
+        Transform currents = Go("AirCurrents").AddComponent<PushUpAirCurrents>().transform;
         for (int i = 0; i < 3; i++)
         {
             Go("AirCurrent" + i, 0f, 0f, 0f, currents).AddComponent<PushUpAirTrigger>();
@@ -78,10 +78,10 @@ public static class FreeFlightScene
             }
             data.Regions.Add(part);
         }
-        Player.Set(Go("World", 0f, 0f, 0f, null).AddComponent<SpacePartition>(), "_subdivisionData", data);
+        Player.Set(Go("World").AddComponent<SpacePartition>(), "_subdivisionData", data);
         if (region == 1)
         {
-            Go("Rain", 0f, 0f, 0f, null).AddComponent<Rain>();
+            Go("Rain").AddComponent<Rain>();
         }
 
         MissionScene.Controller(screens);

@@ -76,7 +76,7 @@ public static class MissionScene
     /// </summary>
     public static Component[] Screens()
     {
-        Go("Camera", 0, 10, -30, null).AddComponent<Camera>();
+        Go("Camera", 0, 10, -30).AddComponent<Camera>();
         GameObject ui = Go("UI");
         ui.AddComponent<ScreenController>();
         Go("InfoPopupScreen", 0, 0, 0, ui.transform).AddComponent<InfoPopupScreen>().gameObject.SetActive(false);

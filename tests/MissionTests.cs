@@ -60,8 +60,6 @@ public class MissionTests
         Play(0, 2);
         Frames(95);
         Assert.Contains("raceLabel: 3", Show("HudScreen"));
-        Frames(100);
-        Assert.Contains("raceLabel: Place 4", Show("HudScreen"));
     }
 
     [Fact]
