@@ -1336,7 +1336,7 @@ public class LevelController : MonoBehaviour
 
     private void ObjectiveTimeOut(MissionObjective objective)
     {
-        _currentObjective = null;
+        _currentObjective = objective;
         ShowMissionFailOutOfTime();
     }
 
@@ -1708,7 +1708,7 @@ public class LevelController : MonoBehaviour
     private void OnEnterCheckpoint()
     {
         _hudScreen.ShowCheckPoint();
-        if (_missionController.IsTimedMission)
+        if (_missionController != null && _missionController.IsTimedMission)
         {
             _currentMissionSavedRemaningTime = _missionController.RemaningTime;
         }

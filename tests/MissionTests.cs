@@ -178,6 +178,10 @@ public class MissionTests
         Send("HudScreen SetThrottle 0.6");
         Frames(1200);
         Assert.Contains("Out of time!\n  retryButton: 10", Show("MissionFailScreen"));
+        App.User.SoftCurrency = 10;
+        Send("MissionFailScreen RetryMission");
+        Frames(150);
+        Assert.StartsWith("MissionFailScreen active", Show("MissionFailScreen"));
         Play(1, 0);
         Frames(100);
         Send("HudScreen SetThrottle 1");
