@@ -143,6 +143,8 @@ public class FreeCoinsPopUp : UIScreen
     {
         InfoPopupScreen screen = (InfoPopupScreen)FindObjectOfType<ScreenController>().GetScreen<InfoPopupScreen>();
         screen.EventButtonPressed -= PlayVideoAd;
+        screen.EventButtonPressed -= ClearInfoPopupActions;
+        screen.EventCancelPressed -= ClearInfoPopupActions;
     }
 
     void PopupVideoFailed()

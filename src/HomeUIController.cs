@@ -118,11 +118,6 @@ public class HomeUIController : MonoBehaviour
 
     }
 
-    private void Awake()
-    {
-        App.RemoteConfig.Changed += OnRemoteConfigChanged;
-    }
-
     private void OnDisable()
     {
         // Skips unsubscribing if the App singleton is gone, as during scene teardown or quit.
@@ -284,6 +279,7 @@ public class HomeUIController : MonoBehaviour
 
     private void OnEnable()
     {
+        App.RemoteConfig.Changed += OnRemoteConfigChanged;
         if (!AMenu.ads_ctr)
             AMenu.mInstance.showBanner(0, 1);
 

@@ -872,6 +872,10 @@ public class LevelController : MonoBehaviour
             missionSpot2 = _freeFlightController.GetMissionSpot(App.SavedObjectives[0]._from);
         }
         SpawnAirplane(missionSpot2.AirplaneSpawnPoint);
+        if (_airplane == null)
+        {
+            yield break;
+        }
         // An amphibious plane starting on water toggles its landing gear, which is assumed to flip
         // it into the water configuration.
         if (missionSpot2.SpotType == MissionSpot.SpotPlaceType.Water && App.User.SelectedAirplane.IsAmphibius)
@@ -926,6 +930,10 @@ public class LevelController : MonoBehaviour
         _homeScreen.Show();
         _homeScreen.SetLocationDescription((App.User.Regions.SelectedLevel as MissionData).Location);
         SpawnAirplane(_missionController.AirplaneSpawnPoint);
+        if (_airplane == null)
+        {
+            yield break;
+        }
         _missionController.Init(_airplane);
         if (App.User.SelectedAirplane.IsWater)
         {
@@ -1831,7 +1839,10 @@ public class LevelController : MonoBehaviour
         AudioListener.volume = 1f;
         App.LockRotation();
         SetupTurbulence();
-        SetupCrosswind();
+        if (_airplane.GetCurrentState() == Airplane.State.Flying || _airplane.GetCurrentState() == Airplane.State.Landing)
+        {
+            SetupCrosswind();
+        }
     }
 
     private void UpdateRadar()
