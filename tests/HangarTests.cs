@@ -4,7 +4,7 @@ using Xunit;
 using static UnityEngine.Object;
 using static StartTests;
 
-// Issue 3: hangar and mode-select menus.
+// Hangar and mode-select menus.
 public class HangarTests
 {
     private class RemoteConfigProbe : MonoBehaviour

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Issue 4: the one-time offer, the free coins popup and AMenu's buttons.
+// The one-time offer, the free coins popup and AMenu's buttons.
 public class OfferTests
 {
     private static DiscountStoreScreen Offer(int group)
