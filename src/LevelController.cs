@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using Framework;
@@ -43,16 +42,16 @@ public class LevelController : MonoBehaviour
     private FreeFlightMissionScreen _freeFlightMissionScreen;
 
     [SerializeField]
-    private Framework.AudioClipInfo _radioAudio;
+    private AudioClipInfo _radioAudio;
 
     [SerializeField]
-    private Framework.AudioClipInfo _checkpointAudio;
+    private AudioClipInfo _checkpointAudio;
 
     [SerializeField]
-    private Framework.AudioClipInfo _collectStarAudio;
+    private AudioClipInfo _collectStarAudio;
 
     [SerializeField]
-    private Framework.AudioClipInfo _collectBalloonAudio;
+    private AudioClipInfo _collectBalloonAudio;
 
     [SerializeField]
     private AudioSource _strongWindAudio;
@@ -69,7 +68,7 @@ public class LevelController : MonoBehaviour
     [SerializeField]
     private int _retryMissionPrice = 10;
 
-    private int _InOutAmountPerFrame = 10;
+    private int _inOutAmountPerFrame = 10;
 
     private int _timeScale = 1;
 
@@ -199,7 +198,7 @@ public class LevelController : MonoBehaviour
     /// </summary>
     private IEnumerator AltitudeCheck()
     {
-        while (_altitudeCheck && !(_airplane == null) && !(_missionController == null) && _missionController.MaxAllowedAltitude > 0f)
+        while (_altitudeCheck && _airplane != null && _missionController != null && _missionController.MaxAllowedAltitude > 0f)
         {
             if (_airplane.GetRelativeAltitude() > _missionController.MaxAllowedAltitude)
             {
@@ -243,19 +242,18 @@ public class LevelController : MonoBehaviour
     /// </summary>
     private IEnumerator Crosswind()
     {
-        while (_crosswind && !(_airplane == null) && !(_missionController == null) && !(_missionController.Crosswind == null))
+        while (_crosswind && _airplane != null && _missionController != null && _missionController.Crosswind != null)
         {
             Transform direction = _missionController.Crosswind.Direction;
             if (Vector3.Distance(direction.position, _airplane.transform.position) < 3000f)
             {
-                float num = _missionController.Crosswind.Intensity * 2500f;
-                Vector3 vector = -direction.right;
-                float value = 20f;
-                float value2 = Vector3.Dot(_airplane.rigidbody.velocity, vector);
+                float impulse = _missionController.Crosswind.Intensity * 2500f;
+                Vector3 windDirection = -direction.right;
+                float windSpeed = Vector3.Dot(_airplane.rigidbody.velocity, windDirection);
                 // Clamp01 makes the factor 1 whenever the wind-wise speed is 19 or less, including
                 // when the plane is flying against the wind.
-                num *= Mathf.Clamp01(value - value2);
-                _airplane.rigidbody.AddForce(vector * num, ForceMode.Impulse);
+                impulse *= Mathf.Clamp01(20f - windSpeed);
+                _airplane.rigidbody.AddForce(windDirection * impulse, ForceMode.Impulse);
             }
             yield return new WaitForSeconds(0.05f);
         }
@@ -283,10 +281,10 @@ public class LevelController : MonoBehaviour
     /// </summary>
     private IEnumerator Turbulence()
     {
-        while (_turbulence && !(_airplane == null) && !(_missionController == null) && !(_missionController.Turbulence == null))
+        while (_turbulence && _airplane != null && _missionController != null && _missionController.Turbulence != null)
         {
-            float num = TurbulenceFactorForAltitude(_airplane.GetRelativeAltitude());
-            if (num < 0.1f)
+            float factor = TurbulenceFactorForAltitude(_airplane.GetRelativeAltitude());
+            if (factor < 0.1f)
             {
                 if (!_restoringModelPosition)
                 {
@@ -297,11 +295,11 @@ public class LevelController : MonoBehaviour
             else
             {
                 _restoringModelPosition = false;
-                float num2 = num * _missionController.Turbulence.Intensity / 3f;
-                Vector2 vector = UnityEngine.Random.insideUnitCircle * num2;
+                float amplitude = factor * _missionController.Turbulence.Intensity / 3f;
+                Vector2 offset = UnityEngine.Random.insideUnitCircle * amplitude;
                 // Offsets accumulate tick by tick rather than being set absolutely, so the model
                 // can drift; RestorePlaneModelPosition is what brings it back to zero.
-                _airplane.Model.transform.localPosition += new Vector3(vector.x, vector.y, 0f);
+                _airplane.Model.transform.localPosition += new Vector3(offset.x, offset.y, 0f);
             }
             yield return new WaitForSeconds(0.05f);
         }
@@ -316,11 +314,11 @@ public class LevelController : MonoBehaviour
     private IEnumerator RestorePlaneModelPosition()
     {
         Vector3 startPosition = _airplane.Model.transform.localPosition;
-        Vector3 endPosition = new Vector3(0f, 0f, 0f);
+        Vector3 endPosition = Vector3.zero;
         int nSteps = 60;
         for (int i = 0; i < nSteps; i++)
         {
-            float t = Mathf.Clamp01((float)(i + 1) / (float)nSteps);
+            float t = Mathf.Clamp01((i + 1) / (float)nSteps);
             _airplane.Model.transform.localPosition = Vector3.Lerp(startPosition, endPosition, t);
             yield return new WaitForSeconds(1f / 60f);
         }
@@ -332,8 +330,8 @@ public class LevelController : MonoBehaviour
     /// </summary>
     private float TurbulenceFactorForAltitude(float altitude)
     {
-        float num = 1E-07f * Mathf.Pow(altitude, 2f) + 0.00049f * altitude - 0.325f;
-        return Mathf.Clamp01(num);
+        float factor = 1E-07f * Mathf.Pow(altitude, 2f) + 0.00049f * altitude - 0.325f;
+        return Mathf.Clamp01(factor);
     }
 
     /// <summary>
@@ -369,14 +367,14 @@ public class LevelController : MonoBehaviour
         _missionFailScreen.EventRestartMission += RestartMission;
         _missionFailScreen.EventRetryMission += RetryMission;
         _checkpointController.OnEnterCheckpoint += OnEnterCheckpoint;
-        _missionController = UnityEngine.Object.FindObjectOfType<MissionController>();
-        _freeFlightController = UnityEngine.Object.FindObjectOfType<FreeFlightController>();
-        _airplaneSpawner = UnityEngine.Object.FindObjectOfType<AirplaneSpawner>();
-        _mapBounds = UnityEngine.Object.FindObjectOfType<MapBounds>();
-        _movingObjects = UnityEngine.Object.FindObjectsOfType<FollowTrackAI>();
-        _balloonManager = UnityEngine.Object.FindObjectOfType<BalloonManager>();
-        _airCurrents = UnityEngine.Object.FindObjectOfType<PushUpAirCurrents>();
-        _rain = UnityEngine.Object.FindObjectOfType<Rain>();
+        _missionController = FindObjectOfType<MissionController>();
+        _freeFlightController = FindObjectOfType<FreeFlightController>();
+        _airplaneSpawner = FindObjectOfType<AirplaneSpawner>();
+        _mapBounds = FindObjectOfType<MapBounds>();
+        _movingObjects = FindObjectsOfType<FollowTrackAI>();
+        _balloonManager = FindObjectOfType<BalloonManager>();
+        _airCurrents = FindObjectOfType<PushUpAirCurrents>();
+        _rain = FindObjectOfType<Rain>();
         _tutorial1EndTrigger = new TriggerHelper();
         _tutorial1EndTrigger.ResultEvent = OnTutorial1Trigger;
         _tutorial2StartTrigger = new TriggerHelper();
@@ -405,7 +403,7 @@ public class LevelController : MonoBehaviour
             _mapBounds.EventBackToBounds += BackToBounds;
         }
         _radio.DisplayMessageEvent += OnRadioMessage;
-        SpacePartition spacePartition = UnityEngine.Object.FindObjectOfType<SpacePartition>();
+        SpacePartition spacePartition = FindObjectOfType<SpacePartition>();
         if (spacePartition != null)
         {
             _subdivisionData = spacePartition.SubdivisionData;
@@ -419,7 +417,7 @@ public class LevelController : MonoBehaviour
                 _regionsDiffOut = new List<SpaceSubdivisionData.SubdivisionRegion>();
             }
         }
-        _visibleOnRadar = new List<VisibleOnRadar>(UnityEngine.Object.FindObjectsOfType<VisibleOnRadar>());
+        _visibleOnRadar = new List<VisibleOnRadar>(FindObjectsOfType<VisibleOnRadar>());
         if (_missionController != null)
         {
             _missionController.EventMissionCompleted += MissionCompleted;
@@ -576,11 +574,10 @@ public class LevelController : MonoBehaviour
         }
         if (App.User.SelectedAirplane.IsGlider)
         {
-            PushUpAirTrigger[] array = UnityEngine.Object.FindObjectsOfType<PushUpAirTrigger>();
-            foreach (PushUpAirTrigger pushUpAirTrigger in array)
+            foreach (PushUpAirTrigger pushUpAirTrigger in FindObjectsOfType<PushUpAirTrigger>())
             {
-                pushUpAirTrigger.EventEnterAirCurrent = (Action)Delegate.Combine(pushUpAirTrigger.EventEnterAirCurrent, new Action(EnterAirCurrent));
-                pushUpAirTrigger.EventExitAirCurrent = (Action)Delegate.Combine(pushUpAirTrigger.EventExitAirCurrent, new Action(ExitAirCurrent));
+                pushUpAirTrigger.EventEnterAirCurrent += EnterAirCurrent;
+                pushUpAirTrigger.EventExitAirCurrent += ExitAirCurrent;
             }
             _hudScreen.SetThrottleState(false);
         }
@@ -648,32 +645,31 @@ public class LevelController : MonoBehaviour
         radioMsg2.Init("FreeFlightRadioMessage1_2", 10f, false, false, false, false);
         _radio.EnqueueMsg(radioMsg2);
         RadioMsg radioMsg3 = ScriptableObject.CreateInstance<RadioMsg>();
-        string text = "FreeFlightRadioMessage1_3";
+        string lastMessage = "FreeFlightRadioMessage1_3";
         if (App.User.SelectedAirplane.IsGlider)
         {
-            text = "FreeFlightRadioMessage1_4";
+            lastMessage = "FreeFlightRadioMessage1_4";
         }
-        radioMsg3.Init(text, 60f, false, true, false, false);
+        radioMsg3.Init(lastMessage, 60f, false, true, false, false);
         _radio.EnqueueMsg(radioMsg3);
         UpdateRadar();
         ShowHud();
         if (App.User.SelectedAirplane.IsGlider)
         {
-            PushUpAirTrigger[] array = UnityEngine.Object.FindObjectsOfType<PushUpAirTrigger>();
-            foreach (PushUpAirTrigger pushUpAirTrigger in array)
+            foreach (PushUpAirTrigger pushUpAirTrigger in FindObjectsOfType<PushUpAirTrigger>())
             {
-                pushUpAirTrigger.EventEnterAirCurrent = (Action)Delegate.Combine(pushUpAirTrigger.EventEnterAirCurrent, new Action(EnterAirCurrent));
-                pushUpAirTrigger.EventExitAirCurrent = (Action)Delegate.Combine(pushUpAirTrigger.EventExitAirCurrent, new Action(ExitAirCurrent));
+                pushUpAirTrigger.EventEnterAirCurrent += EnterAirCurrent;
+                pushUpAirTrigger.EventExitAirCurrent += ExitAirCurrent;
             }
             _hudScreen.SetThrottleState(false);
         }
-        string text2 = "FreeFlight";
+        string tip = "FreeFlight";
         if (App.User.SelectedAirplane.IsGlider)
         {
-            text2 += "Glider";
+            tip += "Glider";
         }
-        TipSystemManager.ShowTip(text2, 0f);
-        TipSystemManager.Hide(text2, 5f);
+        TipSystemManager.ShowTip(tip, 0f);
+        TipSystemManager.Hide(tip, 5f);
         // The leave-spot hint appears 30 s in and hides 5 s later.
         TipSystemManager.ShowTip("FreeFlightLeaveTip", 30f);
         TipSystemManager.Hide("FreeFlightLeaveTip", 35f);
@@ -682,8 +678,7 @@ public class LevelController : MonoBehaviour
 
     /// <summary>
     /// If the airplane's asset bundle is not ready, it is requested and the player is sent back to
-    /// mode select, leaving _airplane null. Callers such as the overview coroutines continue and
-    /// dereference it.
+    /// mode select, leaving _airplane null, on which the overview coroutines stop.
     /// </summary>
     private void SpawnAirplane(Transform spawnPoint)
     {
@@ -722,33 +717,33 @@ public class LevelController : MonoBehaviour
     }
 
     /// <summary>
-    /// Unloads pooled instances for regions that left the view, at most _InOutAmountPerFrame (10)
+    /// Unloads pooled instances for regions that left the view, at most _inOutAmountPerFrame (10)
     /// per call, resuming from _currentOutRegionIndex/_currentOutElementIndex on the next frame.
     /// Elements whose Instance is already null do not count toward the budget: the window end is
     /// pushed one further so the frame still tries to free 10 real objects.
     /// </summary>
     private void ProcessOut()
     {
-        int num = 0;
+        int freed = 0;
         while (_currentOutRegionIndex < _regionsDiffOut.Count)
         {
             SpaceSubdivisionData.SubdivisionRegion subdivisionRegion = _regionsDiffOut[_currentOutRegionIndex];
             // Window end for this region: the element index plus the budget left this frame,
             // clamped to the region size. With index 4, budget 10 and 3 already freed, the window
             // ends at 11, or at Count if that is smaller.
-            int num2 = Mathf.Clamp(_currentOutElementIndex + _InOutAmountPerFrame - num, 0, subdivisionRegion.Elements.Count);
-            while (_currentOutElementIndex < num2)
+            int end = Mathf.Clamp(_currentOutElementIndex + _inOutAmountPerFrame - freed, 0, subdivisionRegion.Elements.Count);
+            while (_currentOutElementIndex < end)
             {
                 SpaceSubdivisionData.SubdivisionElement subdivisionElement = subdivisionRegion.Elements[_currentOutElementIndex];
                 if (subdivisionElement.Instance == null)
                 {
-                    num2 = Mathf.Clamp(num2 + 1, 0, subdivisionRegion.Elements.Count);
+                    end = Mathf.Clamp(end + 1, 0, subdivisionRegion.Elements.Count);
                 }
                 else
                 {
-                    Framework.SceneGameObjectPool.Pool.Destroy(subdivisionElement.Instance, 0f);
+                    SceneGameObjectPool.Pool.Destroy(subdivisionElement.Instance, 0f);
                     subdivisionElement.Instance = null;
-                    num++;
+                    freed++;
                 }
                 _currentOutElementIndex++;
             }
@@ -759,9 +754,9 @@ public class LevelController : MonoBehaviour
                 _currentOutElementIndex = 0;
                 _currentOutRegionIndex++;
             }
-            // Stops once exactly the budget has been spent. Because the window never lets num
+            // Stops once exactly the budget has been spent. Because the window never lets freed
             // exceed the budget, this equality is the only exit before the list is exhausted.
-            if (num == _InOutAmountPerFrame)
+            if (freed == _inOutAmountPerFrame)
             {
                 break;
             }
@@ -770,27 +765,27 @@ public class LevelController : MonoBehaviour
 
     /// <summary>
     /// Mirror of ProcessOut for regions now in view: instantiates pooled objects for elements with
-    /// no Instance, at most _InOutAmountPerFrame per call. Elements that already have an instance
+    /// no Instance, at most _inOutAmountPerFrame per call. Elements that already have an instance
     /// are skipped without using up the budget.
     /// </summary>
     private void ProcessIn()
     {
-        int num = 0;
+        int created = 0;
         while (_currentInRegionIndex < _regionsDiffIn.Count)
         {
             SpaceSubdivisionData.SubdivisionRegion subdivisionRegion = _regionsDiffIn[_currentInRegionIndex];
-            int num2 = Mathf.Clamp(_currentInElementIndex + _InOutAmountPerFrame - num, 0, subdivisionRegion.Elements.Count);
-            while (_currentInElementIndex < num2)
+            int end = Mathf.Clamp(_currentInElementIndex + _inOutAmountPerFrame - created, 0, subdivisionRegion.Elements.Count);
+            while (_currentInElementIndex < end)
             {
                 SpaceSubdivisionData.SubdivisionElement subdivisionElement = subdivisionRegion.Elements[_currentInElementIndex];
                 if (subdivisionElement.Instance != null)
                 {
-                    num2 = Mathf.Clamp(num2 + 1, 0, subdivisionRegion.Elements.Count);
+                    end = Mathf.Clamp(end + 1, 0, subdivisionRegion.Elements.Count);
                 }
                 else
                 {
-                    subdivisionElement.Instance = Framework.SceneGameObjectPool.Pool.Instantiate(subdivisionElement.Object, subdivisionElement.Position, subdivisionElement.Rotation) as GameObject;
-                    num++;
+                    subdivisionElement.Instance = SceneGameObjectPool.Pool.Instantiate(subdivisionElement.Object, subdivisionElement.Position, subdivisionElement.Rotation) as GameObject;
+                    created++;
                 }
                 _currentInElementIndex++;
             }
@@ -799,7 +794,7 @@ public class LevelController : MonoBehaviour
                 _currentInElementIndex = 0;
                 _currentInRegionIndex++;
             }
-            if (num == _InOutAmountPerFrame)
+            if (created == _inOutAmountPerFrame)
             {
                 break;
             }
@@ -860,25 +855,25 @@ public class LevelController : MonoBehaviour
     {
         Camera.main.transform.position = _freeFlightController.OverviewCameraPosition.position;
         Camera.main.transform.rotation = _freeFlightController.OverviewCameraPosition.rotation;
-        MissionSpot missionSpot2;
+        MissionSpot missionSpot;
         if (!_returningFromSave)
         {
             _homeScreen.Show();
             _homeScreen.SetLocationDescription((App.User.Regions.SelectedLevel as MissionData).Location);
-            missionSpot2 = _freeFlightController.RandomMissionSpot;
+            missionSpot = _freeFlightController.RandomMissionSpot;
         }
         else
         {
-            missionSpot2 = _freeFlightController.GetMissionSpot(App.SavedObjectives[0]._from);
+            missionSpot = _freeFlightController.GetMissionSpot(App.SavedObjectives[0]._from);
         }
-        SpawnAirplane(missionSpot2.AirplaneSpawnPoint);
+        SpawnAirplane(missionSpot.AirplaneSpawnPoint);
         if (_airplane == null)
         {
             yield break;
         }
         // An amphibious plane starting on water toggles its landing gear, which is assumed to flip
         // it into the water configuration.
-        if (missionSpot2.SpotType == MissionSpot.SpotPlaceType.Water && App.User.SelectedAirplane.IsAmphibius)
+        if (missionSpot.SpotType == MissionSpot.SpotPlaceType.Water && App.User.SelectedAirplane.IsAmphibius)
         {
             _hudScreen.ToggleLandingGear();
         }
@@ -901,7 +896,7 @@ public class LevelController : MonoBehaviour
         _mapBounds.SetTarget(_airplane.transform);
         _freeFlightController.Init(_airplane);
         _checkpointController.Init(_airplane);
-        missionSpot2.ClearMission();
+        missionSpot.ClearMission();
         if (!_returningFromSave)
         {
             yield return new WaitForSeconds(2.5f);
@@ -1171,34 +1166,34 @@ public class LevelController : MonoBehaviour
         }
         _hudScreen.Hide();
         BackToBounds();
-        bool flag = true;
-        bool flag2 = _collectedStars > 0;
-        bool flag3 = _usedRetrys == 0;
-        int xP = App.User.XP;
-        int num = ApplyXpReward();
-        int num2 = ApplyReward(flag, flag2, flag3);
-        int num3 = 0;
+        bool star1 = true;
+        bool star2 = _collectedStars > 0;
+        bool star3 = _usedRetrys == 0;
+        int previousXP = App.User.XP;
+        int xpReward = ApplyXpReward();
+        int reward = ApplyReward(star1, star2, star3);
+        int videoReward = 0;
         // The video bonus is a percentage of the mission reward, rounded and floored at 0. It is
         // consumed here, so it applies to a single mission only. With a reward of 150 and a bonus
         // of 0.5, the player gets 75 extra coins.
         if (App.User.VideoRewardAvailable)
         {
             App.User.VideoRewardAvailable = false;
-            num3 = Mathf.RoundToInt((float)num2 * App.Ads.VideoBonusPercentage);
-            num3 = Mathf.Max(0, num3);
-            App.User.SoftCurrency += num3;
+            videoReward = Mathf.RoundToInt(reward * App.Ads.VideoBonusPercentage);
+            videoReward = Mathf.Max(0, videoReward);
+            App.User.SoftCurrency += videoReward;
         }
         // Region unlocks must be checked after Win has marked the level done inside ApplyReward,
         // because a level-gated region tests IsCompleted.
         CheckRegionUnlocked();
         App.SaveGame();
-        int num4 = PlayerPrefs.GetInt("OneTimeOfferCount", 0);
-        PlayerPrefs.SetInt("OneTimeOfferCount", num4 + 1);
-        num4 = PlayerPrefs.GetInt("RouletteCount", 0);
-        PlayerPrefs.SetInt("RouletteCount", num4 + 1);
+        int count = PlayerPrefs.GetInt("OneTimeOfferCount", 0);
+        PlayerPrefs.SetInt("OneTimeOfferCount", count + 1);
+        count = PlayerPrefs.GetInt("RouletteCount", 0);
+        PlayerPrefs.SetInt("RouletteCount", count + 1);
         Analytics.WinLevel(App.LastPlayedLevel.Level, App.LastPlayedLevel.Level.NumberOfStars, _usedRetrys);
-        Analytics.CurrencyVariation("MissionReward", null, num2 + num3);
-        StartCoroutine(EndMissionCutscene(flag, flag2, flag3, num2, num3, xP, num));
+        Analytics.CurrencyVariation("MissionReward", null, reward + videoReward);
+        StartCoroutine(EndMissionCutscene(star1, star2, star3, reward, videoReward, previousXP, xpReward));
         App.User.HasCompletedMission = true;
         AMenu.mInstance.showNativeInterstitial(2, 1);
     }
@@ -1210,7 +1205,7 @@ public class LevelController : MonoBehaviour
     /// </summary>
     private void CheckRegionUnlocked()
     {
-        int num = App.User.TotalStars();
+        int totalStars = App.User.TotalStars();
         foreach (RegionData region in App.User.Regions)
         {
             if (region.LevelRequiredToUnlock != null)
@@ -1221,7 +1216,7 @@ public class LevelController : MonoBehaviour
                     _regionJustUnlocked = true;
                 }
             }
-            else if (num >= region.StarsNeeded && !region.IsUnlocked)
+            else if (totalStars >= region.StarsNeeded && !region.IsUnlocked)
             {
                 region.Unlock();
                 _regionJustUnlocked = true;
@@ -1237,22 +1232,22 @@ public class LevelController : MonoBehaviour
     private int ApplyReward(bool star1, bool star2, bool star3)
     {
         MissionData missionData = App.User.Regions.SelectedLevel as MissionData;
-        int num = missionData.FixedReward;
+        int reward = missionData.FixedReward;
         if (star1 && !missionData.Star1IsCompleted)
         {
-            num += missionData.ApplyRewardForStar(0);
+            reward += missionData.ApplyRewardForStar(0);
         }
         if (star2 && !missionData.Star2IsCompleted)
         {
-            num += missionData.ApplyRewardForStar(1);
+            reward += missionData.ApplyRewardForStar(1);
         }
         if (star3 && !missionData.Star3IsCompleted)
         {
-            num += missionData.ApplyRewardForStar(2);
+            reward += missionData.ApplyRewardForStar(2);
         }
         App.User.SoftCurrency += missionData.FixedReward;
         App.User.Regions.SelectedLevel.Win(star1, star2, star3);
-        return num;
+        return reward;
     }
 
     /// <summary>
@@ -1261,19 +1256,19 @@ public class LevelController : MonoBehaviour
     private int ApplyXpReward()
     {
         MissionData missionData = App.User.Regions.SelectedLevel as MissionData;
-        int num = missionData.FixedXpReward;
+        int xpReward = missionData.FixedXpReward;
         if (!missionData.xpAwarded)
         {
-            num += missionData.XpReward;
+            xpReward += missionData.XpReward;
         }
-        App.User.XP += num;
-        return num;
+        App.User.XP += xpReward;
+        return xpReward;
     }
 
     private void OnRadioMessage(RadioMsg msg)
     {
         _hudScreen.SetCurrentObjectiveDescription(msg.Message, msg.RadarAlert);
-        base.audio.PlayOneShot(_radioAudio);
+        audio.PlayOneShot(_radioAudio);
     }
 
     /// <summary>
@@ -1358,8 +1353,8 @@ public class LevelController : MonoBehaviour
         _spots = spots;
         foreach (MissionSpot spot in spots)
         {
-            spot.LandedSpotEvent = (Action<MissionSpot>)Delegate.Combine(spot.LandedSpotEvent, new Action<MissionSpot>(OnLandedSpot));
-            spot.LeaveSpotEvent = (Action<MissionSpot>)Delegate.Combine(spot.LeaveSpotEvent, new Action<MissionSpot>(OnLeaveSpot));
+            spot.LandedSpotEvent += OnLandedSpot;
+            spot.LeaveSpotEvent += OnLeaveSpot;
         }
     }
 
@@ -1412,9 +1407,9 @@ public class LevelController : MonoBehaviour
         }
         _hudScreen.AddFreeFlightObjective(objective);
         _radio.Clear();
-        foreach (RadioMsg item2 in objective.RadioMessages())
+        foreach (RadioMsg message in objective.RadioMessages())
         {
-            _radio.EnqueueMsg(item2);
+            _radio.EnqueueMsg(message);
         }
     }
 
@@ -1509,7 +1504,7 @@ public class LevelController : MonoBehaviour
     private void StarCollected(CollectableStar star)
     {
         _collectedStars++;
-        base.audio.PlayOneShot(_collectStarAudio);
+        audio.PlayOneShot(_collectStarAudio);
         _hudScreen.ShowCollectStar();
     }
 
@@ -1573,24 +1568,24 @@ public class LevelController : MonoBehaviour
     private void MissionFail(int position)
     {
         FailLogic();
-        string text = position.ToString();
+        string place = position.ToString();
         if (position == 1)
         {
-            text += Localization.Get("HudRaceAbreviationFirst");
+            place += Localization.Get("HudRaceAbreviationFirst");
         }
         else if (position == 2)
         {
-            text += Localization.Get("HudRaceAbreviationSecond");
+            place += Localization.Get("HudRaceAbreviationSecond");
         }
         else if (position == 3)
         {
-            text += Localization.Get("HudRaceAbreviationThird");
+            place += Localization.Get("HudRaceAbreviationThird");
         }
         else
         {
-            text += Localization.Get("HudRaceAbreviationForth");
+            place += Localization.Get("HudRaceAbreviationForth");
         }
-        ShowMissionFail(string.Format(Localization.Get("MissionFailRacePlace"), text));
+        ShowMissionFail(string.Format(Localization.Get("MissionFailRacePlace"), place));
     }
 
     private void MissionFailWing()
@@ -1605,7 +1600,7 @@ public class LevelController : MonoBehaviour
     /// </summary>
     private void ShowMissionFail(string cause, bool canRetry = true)
     {
-        _missionFailScreen.Show(_retryMissionPrice, _checkpointController.HasCheckpoint() & canRetry, cause);
+        _missionFailScreen.Show(_retryMissionPrice, _checkpointController.HasCheckpoint() && canRetry, cause);
         BackToBounds();
         Analytics.FailLevel(App.LastPlayedLevel.Level);
         if (_freeFlightController != null)
@@ -1615,9 +1610,9 @@ public class LevelController : MonoBehaviour
         AMenu.mInstance.showNativeInterstitial(2, 0);
     }
 
-    private void ChangedRacePosition(int obj)
+    private void ChangedRacePosition(int position)
     {
-        _hudScreen.ChangePosition(obj);
+        _hudScreen.ChangePosition(position);
     }
 
     private void ShowHud()
@@ -1671,14 +1666,13 @@ public class LevelController : MonoBehaviour
         GameTime.Resume();
         _airPlaneController.Calibrate();
         _airPlaneController.Resume();
-        FollowTrackAI[] movingObjects = _movingObjects;
-        foreach (FollowTrackAI followTrackAI in movingObjects)
+        foreach (FollowTrackAI followTrackAI in _movingObjects)
         {
             followTrackAI.Resume();
         }
         _missionFailScreen.Hide();
         _hudScreen.Show();
-        CheckpointTrigger checkpointTrigger = ((!(_freeFlightController == null)) ? _checkpointController.AutoRestore() : _checkpointController.RestoreLastCheckPoint(0));
+        CheckpointTrigger checkpointTrigger = _freeFlightController != null ? _checkpointController.AutoRestore() : _checkpointController.RestoreLastCheckPoint(0);
         _hudScreen.SetThrottle(1f);
         if (_missionController != null && _missionController.IsTimedMission)
         {
@@ -1724,7 +1718,7 @@ public class LevelController : MonoBehaviour
         {
             _currentMissionSavedRemaningTime = _currentObjective.RemaningTime;
         }
-        base.audio.PlayOneShot(_checkpointAudio);
+        audio.PlayOneShot(_checkpointAudio);
     }
 
     /// <summary>
@@ -1766,16 +1760,15 @@ public class LevelController : MonoBehaviour
     public void PauseLogic()
     {
         GameTime.Pause();
-        if ((bool)_airPlaneController)
+        if (_airPlaneController)
         {
             _airPlaneController.Pause();
         }
-        if ((bool)_airplane)
+        if (_airplane)
         {
             _airplane.Pause();
         }
-        FollowTrackAI[] movingObjects = _movingObjects;
-        foreach (FollowTrackAI followTrackAI in movingObjects)
+        foreach (FollowTrackAI followTrackAI in _movingObjects)
         {
             followTrackAI.Pause();
         }
@@ -1823,8 +1816,7 @@ public class LevelController : MonoBehaviour
         _airPlaneController.Calibrate();
         _airPlaneController.Resume();
         _airplane.Resume();
-        FollowTrackAI[] movingObjects = _movingObjects;
-        foreach (FollowTrackAI followTrackAI in movingObjects)
+        foreach (FollowTrackAI followTrackAI in _movingObjects)
         {
             followTrackAI.Resume();
         }
@@ -1858,10 +1850,10 @@ public class LevelController : MonoBehaviour
         if (_airplaneTracker != null)
         {
             float distance = 0f;
-            FollowAirplaneTracker.State distance2 = _airplaneTracker.Calculate(out distance);
-            _hudScreen.SetTargetDistance(distance * Conversions.MetersToFeet, distance2 == FollowAirplaneTracker.State.TooClose, distance2 == FollowAirplaneTracker.State.TooFar);
+            FollowAirplaneTracker.State state = _airplaneTracker.Calculate(out distance);
+            _hudScreen.SetTargetDistance(distance * Conversions.MetersToFeet, state == FollowAirplaneTracker.State.TooClose, state == FollowAirplaneTracker.State.TooFar);
             _hudScreen.UpdateTargetFocus(_airplaneTracker.GetTargetPosition());
-            if (distance2 == FollowAirplaneTracker.State.Fail)
+            if (state == FollowAirplaneTracker.State.Fail)
             {
                 _airplaneTracker = null;
                 _hudScreen.SetTargetFocusState(false);
@@ -1872,7 +1864,7 @@ public class LevelController : MonoBehaviour
 
     private void UpdateMissionProgress()
     {
-        if (!(_currentObjective == null) && _currentObjective.IsProgressMission)
+        if (_currentObjective != null && _currentObjective.IsProgressMission)
         {
             _hudScreen.SetMissionProgress(_currentObjective.GetProgress());
         }
@@ -1948,11 +1940,11 @@ public class LevelController : MonoBehaviour
     {
         if (_currentLevelNumber == 0)
         {
-            float num = Vector3.Distance(_airplane.Position, _missionController.GetFirstObjective().transform.position);
+            float distance = Vector3.Distance(_airplane.Position, _missionController.GetFirstObjective().transform.position);
             _tutorial2StartTrigger.CheckCondition((_airplane.GetCurrentState() == Airplane.State.Takeoff || _airplane.GetCurrentState() == Airplane.State.GainAltitude) && _airplane.Aircraft.GetAirspeedKnots() > 70f);
-            _tutorial3StartTrigger.CheckCondition(num > 700f || _airplane.GetRelativeAltitude() > 40f);
-            _tutorial9StartTrigger.CheckCondition(num > 1200f);
-            _tutorial10StartTrigger.CheckCondition(num > 2700f);
+            _tutorial3StartTrigger.CheckCondition(distance > 700f || _airplane.GetRelativeAltitude() > 40f);
+            _tutorial9StartTrigger.CheckCondition(distance > 1200f);
+            _tutorial10StartTrigger.CheckCondition(distance > 2700f);
         }
     }
 
@@ -1960,8 +1952,8 @@ public class LevelController : MonoBehaviour
     {
         if (_currentLevelNumber == 11)
         {
-            float num = Vector3.Distance(_airplane.Position, _missionController.GetLastObjective().transform.position);
-            _tutorial5StartTrigger.CheckCondition(num < 2000f);
+            float distance = Vector3.Distance(_airplane.Position, _missionController.GetLastObjective().transform.position);
+            _tutorial5StartTrigger.CheckCondition(distance < 2000f);
             _tutorial6StartTrigger.CheckCondition(_tutorial5StartTrigger.Activated && (_airplane.GetCurrentState() == Airplane.State.Landing || _airplane.GetCurrentState() == Airplane.State.Taxing || _airplane.GetCurrentState() == Airplane.State.Takeoff));
         }
     }
@@ -1970,8 +1962,8 @@ public class LevelController : MonoBehaviour
     {
         if (_currentLevelNumber == 3)
         {
-            float num = Vector3.Distance(_airplane.Position, _missionController.GetFirstObjective().transform.position);
-            _tutorial8StartTrigger.CheckCondition(num > 700f && _airplane.GetCurrentState() == Airplane.State.Flying);
+            float distance = Vector3.Distance(_airplane.Position, _missionController.GetFirstObjective().transform.position);
+            _tutorial8StartTrigger.CheckCondition(distance > 700f && _airplane.GetCurrentState() == Airplane.State.Flying);
         }
     }
 
@@ -1979,8 +1971,8 @@ public class LevelController : MonoBehaviour
     {
         if (_currentLevelNumber == 1)
         {
-            float num = Vector3.Distance(_airplane.Position, _missionController.GetFirstObjective().transform.position);
-            _tutorial4StartTrigger.CheckCondition(num > 900f);
+            float distance = Vector3.Distance(_airplane.Position, _missionController.GetFirstObjective().transform.position);
+            _tutorial4StartTrigger.CheckCondition(distance > 900f);
         }
     }
 
@@ -2018,7 +2010,7 @@ public class LevelController : MonoBehaviour
             }
             // Gear warning. Low (10–250) and slow (under 80% of cruise end) while descending means
             // gear up is warned; high (over 250) and under 70% means gear down is warned.
-            if (_airplane.GetRelativeAltitude() > 10f && _airplane.GetRelativeAltitude() < 250f && airspeedKnots < (float)App.User.SelectedAirplane.CruiseSpeedEnd * 0.8f && _airplane.Aircraft.GetRateOfClimbFPM() < 0f)
+            if (_airplane.GetRelativeAltitude() > 10f && _airplane.GetRelativeAltitude() < 250f && airspeedKnots < App.User.SelectedAirplane.CruiseSpeedEnd * 0.8f && _airplane.Aircraft.GetRateOfClimbFPM() < 0f)
             {
                 if (!_airplane.LandingGearEnabled)
                 {
@@ -2029,7 +2021,7 @@ public class LevelController : MonoBehaviour
                     _hudScreen.SetLandingGearAlertState(false);
                 }
             }
-            else if (_airplane.GetRelativeAltitude() > 250f && airspeedKnots < (float)App.User.SelectedAirplane.CruiseSpeedEnd * 0.7f)
+            else if (_airplane.GetRelativeAltitude() > 250f && airspeedKnots < App.User.SelectedAirplane.CruiseSpeedEnd * 0.7f)
             {
                 if (_airplane.LandingGearEnabled)
                 {
@@ -2117,7 +2109,7 @@ public class LevelController : MonoBehaviour
         {
             _timeScale = 1;
         }
-        Time.timeScale = 1f * (float)_timeScale;
+        Time.timeScale = _timeScale;
     }
 
     /// <summary>
@@ -2137,18 +2129,18 @@ public class LevelController : MonoBehaviour
     /// </summary>
     private void BalloonCollected()
     {
-        int num = Mathf.Max(100, App.User.Regions.Selected.FreeFlight.BalloonReward);
-        _hudScreen.GainedCash(num);
-        App.User.SoftCurrency += num;
-        Analytics.CurrencyVariation("FreeflightBalloon", null, num);
-        base.audio.PlayOneShot(_collectBalloonAudio);
+        int reward = Mathf.Max(100, App.User.Regions.Selected.FreeFlight.BalloonReward);
+        _hudScreen.GainedCash(reward);
+        App.User.SoftCurrency += reward;
+        Analytics.CurrencyVariation("FreeflightBalloon", null, reward);
+        audio.PlayOneShot(_collectBalloonAudio);
         CheckEnoughtCoins();
-        int num2 = Mathf.Clamp(App.User.Regions.Selected.FreeFlight.BalloonXpReward, 0, 10);
-        if (num2 > 0)
+        int xpReward = Mathf.Clamp(App.User.Regions.Selected.FreeFlight.BalloonXpReward, 0, 10);
+        if (xpReward > 0)
         {
             App.User.EventLevelUP += LevelUp;
-            App.User.XP += num2;
-            _hudScreen.GainedXp(num2);
+            App.User.XP += xpReward;
+            _hudScreen.GainedXp(xpReward);
             App.User.EventLevelUP -= LevelUp;
         }
     }
@@ -2175,17 +2167,17 @@ public class LevelController : MonoBehaviour
     {
         MissionData missionData = App.User.Regions.Top[3] as MissionData;
         int softCurrency = App.User.SoftCurrency;
-        bool flag = false;
+        bool enoughCoins = false;
         foreach (AirplaneData missionAirplane in missionData.MissionAirplanes)
         {
             if (missionAirplane.StoreItem.IapId == null && !App.User.Inventory.Contains(missionAirplane) && _startSoftCurrency < missionAirplane.StoreItem.SoftCurrencyCost && softCurrency >= missionAirplane.StoreItem.SoftCurrencyCost)
             {
                 _startSoftCurrency = softCurrency;
-                flag = true;
+                enoughCoins = true;
                 break;
             }
         }
-        if (flag)
+        if (enoughCoins)
         {
             Invoke("AlertEnoughCoins", 2f);
         }
@@ -2194,19 +2186,19 @@ public class LevelController : MonoBehaviour
     private void AlertEnoughCoins()
     {
         PauseLogic();
-        InfoPopupScreen screen = UnityEngine.Object.FindObjectOfType<ScreenController>().GetScreen<InfoPopupScreen>();
+        InfoPopupScreen screen = FindObjectOfType<ScreenController>().GetScreen<InfoPopupScreen>();
         screen.Show();
         screen.Setup(Localization.Get("PopupTitlePilot"), string.Format(Localization.Get("FreeFlightEnoughtCoins"), App.User.Regions.Top.Title), InfoPopupScreen.PopupButtonNo, InfoPopupScreen.PopupButtonYes);
         // The handlers are removed by both buttons, so neither accumulates across alerts.
-        screen.EventButtonPressed = (Action)Delegate.Combine(screen.EventButtonPressed, new Action(GotoSpecialMission));
-        screen.EventCancelPressed = (Action)Delegate.Combine(screen.EventCancelPressed, new Action(CancelPopup));
+        screen.EventButtonPressed += GotoSpecialMission;
+        screen.EventCancelPressed += CancelPopup;
     }
 
     private void GotoSpecialMission()
     {
-        InfoPopupScreen screen = UnityEngine.Object.FindObjectOfType<ScreenController>().GetScreen<InfoPopupScreen>();
-        screen.EventButtonPressed = (Action)Delegate.Remove(screen.EventButtonPressed, new Action(GotoSpecialMission));
-        screen.EventCancelPressed = (Action)Delegate.Remove(screen.EventCancelPressed, new Action(CancelPopup));
+        InfoPopupScreen screen = FindObjectOfType<ScreenController>().GetScreen<InfoPopupScreen>();
+        screen.EventButtonPressed -= GotoSpecialMission;
+        screen.EventCancelPressed -= CancelPopup;
         App.SavedObjectives = _freeFlightController.SaveObjectives();
         App.GotoModeSelect(null);
     }
@@ -2218,9 +2210,9 @@ public class LevelController : MonoBehaviour
     /// </summary>
     private void CancelPopup()
     {
-        InfoPopupScreen screen = UnityEngine.Object.FindObjectOfType<ScreenController>().GetScreen<InfoPopupScreen>();
-        screen.EventButtonPressed = (Action)Delegate.Remove(screen.EventButtonPressed, new Action(GotoSpecialMission));
-        screen.EventCancelPressed = (Action)Delegate.Remove(screen.EventCancelPressed, new Action(CancelPopup));
+        InfoPopupScreen screen = FindObjectOfType<ScreenController>().GetScreen<InfoPopupScreen>();
+        screen.EventButtonPressed -= GotoSpecialMission;
+        screen.EventCancelPressed -= CancelPopup;
         if (_paused)
         {
             ToglePauseGame();
