@@ -58,7 +58,7 @@ public class DiscountCard : MonoBehaviour
         _discountLabel.text = string.Empty + (_discount * 100) + "%";
         // _owned is only ever set to true here, so a card reused for an unowned plane keeps
         // showing it as owned.
-        if (App.User.Inventory.Contains((InventoryItemData)_airplane.Item))
+        if (App.User.Inventory.Contains(_airplane.Item))
         {
             _owned = true;
         }
@@ -140,7 +140,7 @@ public class DiscountCard : MonoBehaviour
                     EventBoughtItem();
                 }
 
-                if (App.User.Inventory.Contains((InventoryItemData)_airplane.Item))
+                if (App.User.Inventory.Contains(_airplane.Item))
                 {
                     _owned = true;
                 }

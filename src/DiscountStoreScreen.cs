@@ -46,18 +46,18 @@ public class DiscountStoreScreen : UIScreen
         {
             // The 'as' cast yields null if an item is not AirplaneData, which is then passed to
             // Contains.
-            if (App.User.Inventory.Contains((InventoryItemData)(_planes[0].Item as AirplaneData)) &&
-                    App.User.Inventory.Contains((InventoryItemData)(_planes[2].Item as AirplaneData)) &&
-                    App.User.Inventory.Contains((InventoryItemData)(_planes[4].Item as AirplaneData)))
+            if (App.User.Inventory.Contains(_planes[0].Item as AirplaneData) &&
+                    App.User.Inventory.Contains(_planes[2].Item as AirplaneData) &&
+                    App.User.Inventory.Contains(_planes[4].Item as AirplaneData))
             {
                 return false;
             }
         }
         else
         {
-            if (App.User.Inventory.Contains((InventoryItemData)(_planes[6].Item as AirplaneData)) &&
-                    App.User.Inventory.Contains((InventoryItemData)(_planes[8].Item as AirplaneData)) &&
-                    App.User.Inventory.Contains((InventoryItemData)(_planes[10].Item as AirplaneData)))
+            if (App.User.Inventory.Contains(_planes[6].Item as AirplaneData) &&
+                    App.User.Inventory.Contains(_planes[8].Item as AirplaneData) &&
+                    App.User.Inventory.Contains(_planes[10].Item as AirplaneData))
             {
                 return false;
             }
@@ -142,16 +142,7 @@ public class DiscountStoreScreen : UIScreen
                 Items[2].SetAirplane(_planes[11], 0.5f, _planeTextures[5]);
             }
         }
-        int x;
-        if (d40)
-        {
-            x = 40;
-        }
-        else
-        {
-            x = 50;
-        }
-        _subtitle.text = string.Format(Localization.Get("RouletteDiscountTitle2"), x);
+        _subtitle.text = string.Format(Localization.Get("RouletteDiscountTitle2"), d40 ? 40 : 50);
     }
 
     private void BoughtPack()

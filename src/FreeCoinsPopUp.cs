@@ -141,7 +141,7 @@ public class FreeCoinsPopUp : UIScreen
 
     void ClearInfoPopupActions()
     {
-        InfoPopupScreen screen = (InfoPopupScreen)FindObjectOfType<ScreenController>().GetScreen<InfoPopupScreen>();
+        InfoPopupScreen screen = FindObjectOfType<ScreenController>().GetScreen<InfoPopupScreen>();
         screen.EventButtonPressed -= PlayVideoAd;
         screen.EventButtonPressed -= ClearInfoPopupActions;
         screen.EventCancelPressed -= ClearInfoPopupActions;
@@ -149,7 +149,7 @@ public class FreeCoinsPopUp : UIScreen
 
     void PopupVideoFailed()
     {
-        InfoPopupScreen screen = (InfoPopupScreen)FindObjectOfType<ScreenController>().GetScreen<InfoPopupScreen>();
+        InfoPopupScreen screen = FindObjectOfType<ScreenController>().GetScreen<InfoPopupScreen>();
         screen.Show();
         screen.Setup(
             Localization.Get("PopupFreeCoinsFailureTitle"),
@@ -160,7 +160,7 @@ public class FreeCoinsPopUp : UIScreen
 
     void PopupVideoWatched()
     {
-        InfoPopupScreen screen = (InfoPopupScreen)FindObjectOfType<ScreenController>().GetScreen<InfoPopupScreen>();
+        InfoPopupScreen screen = FindObjectOfType<ScreenController>().GetScreen<InfoPopupScreen>();
         screen.Show();
         string message = string.Format(Localization.Get("PopupFreeCoinsSuccessMessage"), FreeCoinsConfig.coinsPerVideo);
         // Offers another video only if one is available right now.

@@ -25,8 +25,7 @@ public class FreeflightButton : MonoBehaviour
         // Locked while the user's total stars are below starsNeeded; equal stars unlock it.
         _lockedGroup.SetActive(App.User.TotalStars() < starsNeeded);
 
-        int ballonCount = App.User.TotalLoons;
-        _ballonCountlabel.text = ballonCount.ToString();
+        _ballonCountlabel.text = App.User.TotalLoons.ToString();
     }
 
     public void OnClick()

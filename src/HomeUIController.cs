@@ -202,8 +202,7 @@ public class HomeUIController : MonoBehaviour
 
             if (AMenu.exit_ctr)
             {
-                AndroidJavaClass AJC = new AndroidJavaClass("com.ads.SDKManager");
-                AJC.CallStatic("exit");
+                new AndroidJavaClass("com.ads.SDKManager").CallStatic("exit");
             }
             else
             {
@@ -300,7 +299,7 @@ public class HomeUIController : MonoBehaviour
                 AMenu.BtnMoreTexture = AMenu.BtnMoreWww.texture;
             }
 
-            GUI.color = new Color(1, 1, 1, 1f);
+            GUI.color = Color.white;
 
             // Positions and sizes are fractions of the screen, e.g. on 1280 pixels wide the icon
             // is 51.2 wide at x 1152.
@@ -321,13 +320,13 @@ public class HomeUIController : MonoBehaviour
                 AMenu.BtnKefuTexture = AMenu.BtnKefuWww.texture;
             }
 
-            GUI.color = new Color(1, 1, 1, 1f);
+            GUI.color = Color.white;
 
             float iconY = Screen.height * 0.35f;
             float iconX = Screen.width * 0.9f;
 
             float iconWidth = Screen.width * 0.040f;
-            float iconHeight = (float)(iconWidth);
+            float iconHeight = iconWidth;
 
             if (GUI.Button(new Rect(iconX, iconY, iconWidth, iconHeight), AMenu.BtnKefuTexture, AMenu.Bg3DMsy))
             {

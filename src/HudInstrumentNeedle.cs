@@ -27,7 +27,7 @@ public class HudInstrumentNeedle : MonoBehaviour
     private float _maxAngleDegrees = 360;
 
     [SerializeField]
-    private Vector3 _rotationAxis = new Vector3(0, 0, 1);
+    private Vector3 _rotationAxis = Vector3.forward;
 
     private Quaternion _initialRotation = Quaternion.identity;
 

@@ -1433,10 +1433,9 @@ public class LevelController : MonoBehaviour
     private void FreeflightObjectiveProgress(int partial, int total)
     {
         _hudScreen.UpdatePassengerCounter(partial, total);
-        int passengersCapacity = App.User.SelectedAirplane.PassengersCapacity;
         if (partial != total)
         {
-            _hudScreen.ShowPassengerFlux(passengersCapacity, false);
+            _hudScreen.ShowPassengerFlux(App.User.SelectedAirplane.PassengersCapacity, false);
         }
     }
 

@@ -452,7 +452,7 @@ public class AMenu : MonoBehaviour
                 {
                     BtnLotteryTexture = BtnLotteryWww.texture;
                 }
-                GUI.color = new Color(1, 1, 1, 1);
+                GUI.color = Color.white;
                 float x = 10;
                 float width = 0.06f * Screen.width;
                 float y = 7f * Screen.height / 20;
@@ -471,7 +471,7 @@ public class AMenu : MonoBehaviour
                 {
                     BtnDailyBounsTexture = BtnDailyBounsWww.texture;
                 }
-                GUI.color = new Color(1, 1, 1, 1);
+                GUI.color = Color.white;
                 float x = 10;
                 float width = 0.06f * Screen.width;
                 float y = 0.5f * Screen.height;
