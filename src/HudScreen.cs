@@ -199,8 +199,8 @@ public class HudScreen : UIScreen
 
     public void SetTargetDistance(float feet, bool tooClose, bool tooFar)
     {
-        string flag = tooClose ? Localization.Get("HudTooClose") : tooFar ? Localization.Get("HudTooFar") : string.Empty;
-        _targetDistanceLabel.text = string.Format("{0:0} ft {1}", feet, flag);
+        string warning = tooClose ? Localization.Get("HudTooClose") : tooFar ? Localization.Get("HudTooFar") : string.Empty;
+        _targetDistanceLabel.text = string.Format("{0:0} ft {1}", feet, warning);
     }
 
     public void SetTargetFocusState(bool state)
